@@ -17,8 +17,8 @@ namespace Obsalin
 
         public AppSettings()
         {
-            PhoneFormat = global::Module1.SERT("", 1265143844);
-            FilterPhoneInitial = global::Module1.SERT("", 587424224);
+            PhoneFormat = global::Module1.DecodeString("", 1265143844);
+            FilterPhoneInitial = global::Module1.DecodeString("", 587424224);
             Username = "";
             Password = "";
             IsSaveOnlyHasPhone = false;
@@ -28,7 +28,7 @@ namespace Obsalin
             IntervalNextPageMax = 5;
             IntervalDetailMin = 1;
             IntervalDetailMax = 5;
-            FilterUrls = global::Module1.SERT("", 1719767764);
+            FilterUrls = global::Module1.DecodeString("", 1719767764);
         }
     }
 }

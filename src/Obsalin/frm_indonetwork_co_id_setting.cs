@@ -19,7 +19,6 @@ using Mapster;
 
 using Newtonsoft.Json;
 
-using Serenity.Services;
 
 using Sunny.UI;
 
