@@ -30,11 +30,17 @@ namespace Obsalin
         public FrmTemplate(Account account, dynamic frmMenu, Form plugin)
         {
             Text = account.Code;
-            plugin.TopLevel = false;
-            plugin.FormBorderStyle = FormBorderStyle.None;
-            plugin.Dock = DockStyle.Fill;
-            Controls.Add(plugin);
-            plugin.Show();
+            ShowIn(this, plugin);
+        }
+
+        // Shows a form filling its parent, as the host shows plug-in forms.
+        public static void ShowIn(Control parent, Form form)
+        {
+            form.TopLevel = false;
+            form.FormBorderStyle = FormBorderStyle.None;
+            form.Dock = DockStyle.Fill;
+            parent.Controls.Add(form);
+            form.Show();
         }
     }
 

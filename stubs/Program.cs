@@ -22,14 +22,9 @@ namespace Obsalin
             bar.Items.Add("Start", null, (s, e) => plugin.Start());
             bar.Items.Add("Stop", null, (s, e) => plugin.Stop());
             bar.Items.Add("Reset count", null, (s, e) => plugin.ResetCount());
-            var form = plugin.PluginForm();
-            form.TopLevel = false;
-            form.FormBorderStyle = FormBorderStyle.None;
-            form.Dock = DockStyle.Fill;
-            menu.Controls.Add(form);
+            FrmTemplate.ShowIn(menu, plugin.PluginForm());
             menu.Controls.Add(bar);
             menu.Text = plugin.Name();
-            form.Show();
             Application.Run(menu);
         }
     }

@@ -75,7 +75,7 @@ namespace Obsalin
                         }
                         await Wait(cfg.IntervalDetailMin, cfg.IntervalDetailMax);
                         var user = JsonConvert.DeserializeObject<IndonetworkUser>(await http.GetStringAsync("/api/users/" + id)).data;
-                        if (IsDisposed) return;
+                        if (IsStopped()) return;
                         string phone = new string((user.phone ?? "").Where(char.IsDigit).ToArray());
                         phone = phone.StartsWith("62") ? phone.Substring(2) : phone.StartsWith("0") ? phone.Substring(1) : phone;
                         if (phone != "") phone = code + phone;
