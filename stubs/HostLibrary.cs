@@ -24,7 +24,6 @@ namespace Obsalin
         public string Id { get; set; }
     }
 
-    // Shows the plug-in's form filling it.
     public class FrmTemplate : Form
     {
         public FrmTemplate(Account account, dynamic frmMenu, Form plugin)
@@ -75,7 +74,7 @@ namespace Obsalin
             return s.Substring(s.Length - Math.Min(length, s.Length));
         }
 
-        // The text between the first start and the end after it, or "" where either is missing.
+        // The text between start and the end after it; "" where either is missing.
         public static string GetBetween(this string s, string start, string end)
         {
             int from = s.IndexOf(start);
@@ -95,7 +94,7 @@ namespace Obsalin
             using (var rsa = Rsa(key)) return Encoding.UTF8.GetString(rsa.Decrypt(Convert.FromBase64String(s), true));
         }
 
-        // The key pair kept in the key container that the key string names.
+        // The key pair in the key container that the key names.
         static RSACryptoServiceProvider Rsa(string key)
         {
             return new RSACryptoServiceProvider(new CspParameters { KeyContainerName = key });

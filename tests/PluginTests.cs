@@ -115,6 +115,12 @@ public class SettingsFormTests
         Assert.Equal("lama", Get<UITextBox>(form, "Password").Text);
         Get<UITextBox>(form, "Username").Text = "demo";
         Get<UITextBox>(form, "Password").Text = "baru";
+        Get<UITextBox>(form, "IntervalDetailMax").Text = "abc";
+        var closeMessage = new System.Windows.Forms.Timer { Enabled = true };
+        closeMessage.Tick += (s, e) => Application.OpenForms.Cast<Form>().Last().Close();
+        Get<Button>(form, "btnOK").PerformClick();
+        closeMessage.Dispose();
+        Assert.Equal("", cfg.Username);
         Get<UITextBox>(form, "IntervalDetailMax").Text = "";
         Get<Button>(form, "btnOK").PerformClick();
         Assert.Equal("demo", cfg.Username);

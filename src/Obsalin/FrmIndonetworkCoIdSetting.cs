@@ -97,7 +97,8 @@ namespace Obsalin
                 if (IntervalNextPageMax.Text == "") { IntervalNextPageMax.Text = "1"; }
                 if (IntervalDetailMin.Text == "") { IntervalDetailMin.Text = "1"; }
                 if (IntervalDetailMax.Text == "") { IntervalDetailMax.Text = "1"; }
-                if (FilterUrls.Text.Right(1) == "\r\n") { FilterUrls.Text = FilterUrls.Text.Left(FilterUrls.Text.Length - 1); }
+                if (FilterUrls.Text.Right(2) == "\r\n") { FilterUrls.Text = FilterUrls.Text.Left(FilterUrls.Text.Length - 2); }
+                foreach (var box in new[] { IntervalListMin, IntervalListMax, IntervalNextPageMin, IntervalNextPageMax, IntervalDetailMin, IntervalDetailMax }) Convert.ToInt32(box.Text); // throws before any setting changes
 
                 n = 3;
                 Session.Cfg.Username = Username.Text;
@@ -115,6 +116,7 @@ namespace Obsalin
             catch (Exception ex)
             {
                 App.Debug($"{n}-{ex.Message}", "IndonetworkOption");
+                MessageBox.Show(this, ex.Message, Text);
             }
         }
 
