@@ -11,11 +11,9 @@ public static string DecodeString(string e, int n)
 if (Assembly.GetExecutingAssembly().FullName == Assembly.GetCallingAssembly().FullName)
 {
 var s = new StringBuilder();
-string x = e;
-for (int i = 0; i < x.Length; i++)
+for (int i = 0; i < e.Length; i++)
 {
-char by = x[i];
-s.Append((char)(by ^ n));
+s.Append((char)(e[i] ^ n));
 }
 return s.ToString();
 }
