@@ -22,14 +22,14 @@ namespace Obsalin
         private Sunny.UI.UILabel LblSecond1;
         private Sunny.UI.UITextBox IntervalListMin;
         private Sunny.UI.UILabel LblIntervalList;
-        private Sunny.UI.UILabel uiLabel11;
+        private Sunny.UI.UILabel LblDash1;
         private Sunny.UI.UITextBox IntervalListMax;
-        private Sunny.UI.UILabel uiLabel7;
+        private Sunny.UI.UILabel LblDash2;
         private Sunny.UI.UITextBox IntervalNextPageMax;
         private Sunny.UI.UILabel LblSecond2;
         private Sunny.UI.UITextBox IntervalNextPageMin;
         private Sunny.UI.UILabel LblIntervalNextPage;
-        private Sunny.UI.UILabel uiLabel1;
+        private Sunny.UI.UILabel LblDash3;
         private Sunny.UI.UITextBox IntervalDetailMax;
         private Sunny.UI.UILabel LblSecond3;
         private Sunny.UI.UITextBox IntervalDetailMin;
@@ -85,12 +85,12 @@ namespace Obsalin
 
         private void btnOK_Click(object sender, EventArgs e)
         {
-            int n = 0;
+            int step = 0;
             try
             {
                 Session.Cfg.PhoneFormat = PhoneFormat.Text;
                 Session.Cfg.FilterPhoneInitial = FilterPhoneInitial.Text;
-                n = 2;
+                step = 2;
                 if (IntervalListMin.Text == "" ) { IntervalListMin.Text = "1"; }
                 if (IntervalListMax.Text == "") { IntervalListMax.Text = "1"; }
                 if (IntervalNextPageMin.Text == "") { IntervalNextPageMin.Text = "1"; }
@@ -100,7 +100,7 @@ namespace Obsalin
                 if (FilterUrls.Text.Right(2) == "\r\n") { FilterUrls.Text = FilterUrls.Text.Left(FilterUrls.Text.Length - 2); }
                 foreach (var box in new[] { IntervalListMin, IntervalListMax, IntervalNextPageMin, IntervalNextPageMax, IntervalDetailMin, IntervalDetailMax }) Convert.ToInt32(box.Text); // throws before any setting changes
 
-                n = 3;
+                step = 3;
                 Session.Cfg.Username = Username.Text;
                 Session.Cfg.Password = Password.Text.EncryptRSA("ENCRYPTION_KEY_PLACEHOLDER");
                 Session.Cfg.IsSaveOnlyHasPhone = IsSaveOnlyHasPhone.Checked;
@@ -115,7 +115,7 @@ namespace Obsalin
             }
             catch (Exception ex)
             {
-                App.Debug($"{n}-{ex.Message}", "IndonetworkOption");
+                App.Debug($"{step}-{ex.Message}", "IndonetworkOption");
                 MessageBox.Show(this, ex.Message, Text);
             }
         }
@@ -175,14 +175,14 @@ namespace Obsalin
                 Session.Cfg.FilterPhoneInitial = FilterPhoneInitial.Text;
                 if (!String.IsNullOrEmpty(PhoneFormat.Text) && !String.IsNullOrEmpty(FilterPhoneInitial.Text))
                 {
-                    string srcStr = PhoneFormat.Text.GetBetween("<span class=\"f16\">", "</span>");
+                    string code = PhoneFormat.Text.GetBetween("<span class=\"f16\">", "</span>");
                     if (!string.IsNullOrEmpty(FilterPhoneInitial.Text))
                     {
                         string[] prefix = FilterPhoneInitial.Text.Split(new[] { "|||" }, StringSplitOptions.None);
                         List<string> prefixed = new List<string>();
                         foreach (var p in prefix)
                         {
-                            prefixed.Add(srcStr + p + "&#160;");
+                            prefixed.Add(code + p + "&#160;");
                         }
                         result = string.Join("&#160;&#160;", prefixed);
                     }
