@@ -74,8 +74,7 @@ namespace Obsalin
 
         private void BtnReset_Click(object sender, EventArgs e)
         {
-            AppSettings cfg = new AppSettings();
-            SetCfg(cfg);
+            SetCfg(new AppSettings());
         }
 
         private void IsSaveOnlyHasPhone_CheckedChanged(object sender, EventArgs e)
@@ -190,7 +189,7 @@ namespace Obsalin
             }
             catch (Exception ex)
             {
-                App.Debug("" + ex.Message, "IndonetworkOption");
+                App.Debug(ex.Message, "IndonetworkOption");
             }
             FilterPhoneInitialInfo.Text = result + "&#160;" + CT.Current.PhoneInitial;
         }
